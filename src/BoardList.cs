@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Holoville.HOTween;
-using HoloUtils;
 
 using Norvitia;
-using Norvitia.RestKit;
 
 public class BoardList : NorvitiaPanel
 {
@@ -814,11 +811,11 @@ public class BoardList : NorvitiaPanel
 			SetCurrentBoard(current);
 		}
 		
-		// After the tutorial, play continues at the first real board, skipping the upsell item if
-		// it leads the list.
+		// After the tutorial, play continues at the first real board: starting from the last item,
+		// the step below wraps to the first and skips the upsell item if it leads the list.
 		if (CurrentBoardItem == this.TutorialBoardItem)
 		{
-			index = (ListCurrentBoardItems[0] == UpsellItem) ? 1 : 0;
+			index = this.ListCurrentBoardItems.Count - 1;
 		}
 		else if (CurrentBoardItem != null)
 		{

@@ -589,7 +589,7 @@ public class SceneMain : MonoBehaviour
         TextMatchesLeft.gameObject.SetActive(Globals.TheOptions.ShowMatchesLeft);
 
         LoadBackground(Globals.TheOptions.Background);
-
+        LoadTileset(Globals.TheOptions.Tileset);
     }
 
 

@@ -96,6 +96,7 @@ public class TweenSequence
                     currentTween = Go.to(target, currentTweenItem.duration, currentTweenItem.tweenConfig.onComplete(TweenComplete));
                     break;
                 case TweenItem.TWEENITEM_TYPE.WAIT:
+                    currentTween = Go.to(target, currentTweenItem.duration, new GoTweenConfig().onComplete(TweenComplete));
                     break;
             }   
         }

@@ -213,6 +213,7 @@ public class UpgradeBehaviour : NorvitiaPanel
         }
 
         silentRestore = true;
+        RestorePurchases();
     }
 
     public bool IsShowingNag()
@@ -236,7 +237,23 @@ public class UpgradeBehaviour : NorvitiaPanel
         else
         {
             StartWaiting(Globals.TextManager.GetText("please wait", string.Empty));
+            RestorePurchases();
         }
+    }
+
+    //------------------------------------------------------------
+    // Asks the store what was bought; its answer ends the restore.
+    //------------------------------------------------------------
+    private void RestorePurchases()
+    {
+        InAppStore.RestorePurchases(GetPurchaseItem(), bought =>
+        {
+            if (bought)
+            {
+                PurchaseWasSuccessful(true);
+            }
+            FinishThePurchase();
+        });
     }
 
     public void ButtonContinue()

@@ -1,0 +1,6 @@
+public enum eLanguage
+{
+    eENGLISH = 0,
+    eDUTCH,
+    eRUSSIAN
+}

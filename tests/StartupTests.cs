@@ -1,0 +1,54 @@
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+public class StartupTests
+{
+    [Fact]
+    public void FirstLaunchShowsTheTutorialMessageAndSaves()
+    {
+        SceneMain scene = TestScene.Start();
+
+        Assert.True(scene.TheTutorial.TutorialTouchMessage);
+        Assert.Contains("start the tutorial", Scene.Look());
+        Assert.Equal(3600.0f, Globals.DemoTimer.GetCurrentPhaseLength());
+        Assert.NotEmpty(scene.TheBoardList.ListAllBoardItems);
+        Assert.Equal("classic", scene.TheTileset.ID);
+        Assert.Contains("\"o.FirstLaunch\":\"False\"", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json")));
+    }
+
+    [Theory]
+    [InlineData("nl-NL", NorvitiaPlatform.PlatformType.Linux, eLanguage.eDUTCH, "Raak het scherm aan")]
+    [InlineData("ru-RU", NorvitiaPlatform.PlatformType.Linux, eLanguage.eRUSSIAN, "Коснитесь экрана")]
+    [InlineData("ru-RU", NorvitiaPlatform.PlatformType.WindowsStore, eLanguage.eRUSSIAN, "Коснитесь экрана")]
+    [InlineData("de-DE", NorvitiaPlatform.PlatformType.GooglePlay, eLanguage.eENGLISH, "Touch the screen")]
+    [InlineData("en-US", NorvitiaPlatform.PlatformType.PcBuild, eLanguage.eENGLISH, "Click the screen")]
+    public void LanguageFollowsTheSystemAndPcBuildsClick(string culture, NorvitiaPlatform.PlatformType platform, eLanguage language, string text)
+    {
+        CultureInfo before = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo(culture);
+        try
+        {
+            TestScene.Start(platform);
+
+            Assert.Equal(language, Globals.GameLanguage);
+            Assert.Contains(text, Scene.Look());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = before;
+        }
+    }
+
+    [Fact]
+    public void Crc32OfAStreamAndOfAString()
+    {
+        CRC32 crc = new CRC32();
+
+        Assert.Equal(0xCBF43926u, crc.GetCrc32(new MemoryStream(Encoding.ASCII.GetBytes("123456789"))));
+        Assert.Equal(0xCBF43926u, crc.GetCrc32("123456789"));
+        Assert.Equal(0u, crc.GetCrc32(string.Empty));
+    }
+}
