@@ -117,7 +117,7 @@ public static class Scene
     //---------------------------------------------------------
     public static GameObject Find(string name)
     {
-        return FrameLoop.Objects.Where(go => go.activeInHierarchy && (go.name == name || Path(go).EndsWith("/" + name)))
+        return FrameLoop.Objects.Where(go => go.activeInHierarchy && (go.name == name || ("/" + Path(go)).EndsWith("/" + name)))
             .OrderBy(go => Path(go).Count(ch => ch == '/')).FirstOrDefault();
     }
 
@@ -141,9 +141,9 @@ public static class Scene
                 sb.AppendLine(string.Format("{0}: \"{1}\"", Path(go), text.text.Replace("\n", "\\n")));
             }
             tk2dBaseSprite sprite = go.GetComponent<tk2dBaseSprite>();
-            if (sprite != null && sprite.SpriteName != null && sprite.color.a > 0)
+            if (sprite != null && sprite.color.a > 0)
             {
-                sb.AppendLine(string.Format("{0}: sprite {1} at {2} {3}", Path(go), sprite.SpriteName, go.transform.position, sprite.color));
+                sb.AppendLine(string.Format("{0}: sprite {1} at {2} {3}", Path(go), sprite.SpriteName ?? "-", go.transform.position, sprite.color));
             }
         }
         return sb.ToString();

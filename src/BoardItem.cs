@@ -29,6 +29,14 @@ public class BoardItem : MonoBehaviour
         trans = transform;
     }
 
+    //---------------------------------------------------------
+    // The row's button: picks this board.
+    //---------------------------------------------------------
+    public void ButtonSelect()
+    {
+        SceneMain.Instance.TheBoardList.SelectedBoard(this, false);
+    }
+
     // The record's key: "s.b." and the file with dashes for slashes.
     private string Key
     {
