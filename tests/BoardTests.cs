@@ -183,6 +183,21 @@ public class BoardTests
     }
 
     [Fact]
+    public void DragPansAndPinchZoomsTheBoard()
+    {
+        SceneMain scene = PlayBoard(0);
+        Transform board = scene.TheBoard.transform;
+        Vector3 position = board.localPosition;
+        float scale = board.localScale.x;
+
+        TestScene.Do(scene, "drag 30 -20");
+        TestScene.Do(scene, "pinch 10");
+
+        Assert.Equal(position + new Vector3(30, -20, 0), board.localPosition);
+        Assert.Equal(scale * 1.1f, board.localScale.x, 3);
+    }
+
+    [Fact]
     public void AnUnknownTilesetLoadsNull()
     {
         SceneMain scene = PlayBoard(0);

@@ -19,6 +19,28 @@ public class StartupTests
         Assert.Contains("\"o.FirstLaunch\":\"False\"", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json")));
     }
 
+    [Fact]
+    public void ALaterLaunchAppliesTheSavedOptionsAndTellsWhatIsNew()
+    {
+        TestScene.Start();
+        foreach (string option in new[] { "FirstLaunch=False", "ShownUpdateMessage=", "ShowTime=False", "ShowMatchesLeft=False", "Background=wood", "Tileset=flags", "SoundVolume=0.5" })
+        {
+            PlayerPrefs.SetString("o." + option.Split('=')[0], option.Split('=')[1]);
+        }
+        PlayerPrefs.Save();
+
+        SceneMain scene = TestScene.Start(keepSave: true);
+
+        Assert.Same(scene.TheGameMenuBehaviour, scene.CurrentLeftPanel);
+        Assert.False(scene.TheTutorial.TutorialTouchMessage);
+        Assert.StartsWith("^cFF0FNew in this version", scene.TheMessageBoxBehaviour.LabelHeader.text);
+        Assert.False(scene.TextTime.gameObject.activeSelf || scene.TextMatchesLeft.gameObject.activeSelf);
+        Assert.Equal("wood", scene.SpriteBackground.SpriteName);
+        Assert.Equal("flags", scene.TheTileset.ID);
+        Assert.Equal(0.5f, tk2dUIAudioManager.Instance.audioSrc.volume);
+        Assert.Equal("c", PlayerPrefs.GetString("o.ShownUpdateMessage"));
+    }
+
     [Theory]
     [InlineData("nl-NL", NorvitiaPlatform.PlatformType.Linux, eLanguage.eDUTCH, "Raak het scherm aan")]
     [InlineData("ru-RU", NorvitiaPlatform.PlatformType.Linux, eLanguage.eRUSSIAN, "Коснитесь экрана")]
