@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, Escape, Menu, Space, Return
+        Escape, Menu
     }
 
     public enum NetworkReachability

@@ -102,7 +102,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy
         {
@@ -280,8 +279,6 @@ namespace UnityEngine
         internal float waitUntil;
         internal int frame;
 
-        internal bool Done { get { return routine == null; } }
-
         internal void Step()
         {
             if (!routine.MoveNext())
@@ -332,7 +329,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
         public Vector3 lossyScale
@@ -354,11 +350,6 @@ namespace UnityEngine
         public void Rotate(Vector3 eulerAngles)
         {
             localEulerAngles = localEulerAngles + eulerAngles;
-        }
-
-        public Transform Find(string childName)
-        {
-            return children.FirstOrDefault(c => c.name == childName);
         }
     }
 }

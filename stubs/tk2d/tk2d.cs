@@ -76,7 +76,8 @@ public class tk2dTextMesh : MonoBehaviour
 
 public class tk2dUITextInput : MonoBehaviour
 {
-    public string Text = string.Empty;
+    // What was typed; the host types with "click TextInput set_Text <text>".
+    public string Text { get; set; } = string.Empty;
 }
 
 public class tk2dUIScrollbar : MonoBehaviour
