@@ -38,9 +38,9 @@ public class GameMenuBehaviour : NorvitiaPanel
 
     private void OpenRightPanel(NorvitiaPanel panel, tk2dSprite button)
     {
-        DeactivateActiveButton();
         if (!panel.IsActive)
         {
+            DeactivateActiveButton();
             panel.Activate();
             activeButton = button;
             activeButton.color = BoardList.COLOR_ACTIVE;
