@@ -8,6 +8,9 @@ using UnityEngine;
 
 public static class Program
 {
+    // Sent by the key box's text input and the options' buttons.
+    static readonly string[] ButtonMessages = { "set_Text", "LoadBackground", "LoadTileset", "ClearBoards" };
+
     public static void Main(string[] args)
     {
         for (int i = 0; i + 1 < args.Length; i += 2)
@@ -19,6 +22,10 @@ public static class Program
             else if (args[i] == "--registration")
             {
                 NorvitiaPlatform.registrationType = (NorvitiaPlatform.RegistrationType)Enum.Parse(typeof(NorvitiaPlatform.RegistrationType), args[i + 1], true);
+            }
+            else if (args[i] == "--tk2d-platform")
+            {
+                tk2dSystem.CurrentPlatform = args[i + 1];
             }
         }
 
@@ -63,7 +70,7 @@ public static class Program
                 scene.gameObject.SendMessage("OnPinch", new PinchGesture { Delta = Number(words[1]) });
                 break;
             case "click":
-                Click(Found(words[1]), words[2], words.Length > 3 ? string.Join(" ", words.Skip(3)) : null);
+                Click(scene, Found(words[1]), words[2], words.Length > 3 ? string.Join(" ", words.Skip(3)) : null);
                 break;
             case "key":
                 FrameLoop.KeyUp((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
@@ -107,10 +114,22 @@ public static class Program
     }
 
     //---------------------------------------------------------
-    // What a button does: a message to its target, the argument made the method's type.
+    // What a button does: a message to its target, the argument made the method's type. Only
+    // what a button of the game sends; a nag covers all but the upgrade panel and message box.
     //---------------------------------------------------------
-    static void Click(GameObject target, string method, string arg)
+    static void Click(SceneMain scene, GameObject target, string method, string arg)
     {
+        if (!method.StartsWith("Button") && !ButtonMessages.Contains(method))
+        {
+            throw new ArgumentException("no button sends " + method);
+        }
+        string path = Scene.Path(target) + "/";
+        if (scene.TheUpgradeBehaviour.IsShowingNag() && !path.StartsWith(Scene.Path(scene.TransformPanelRightUpgrade.gameObject) + "/") &&
+            !path.StartsWith(Scene.Path(scene.TransformPanelMessageBox.gameObject) + "/"))
+        {
+            throw new ArgumentException("the upgrade panel covers " + target.name);
+        }
+
         object value = arg;
         foreach (MonoBehaviour c in target.GetComponents<MonoBehaviour>())
         {

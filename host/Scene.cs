@@ -33,11 +33,14 @@ public static class Scene
         { "LabelTutorialHintMessage", "GoTutorialHintMessage" }, { "LabelTutorialHintMessageShadow", "GoTutorialHintMessage" },
         { "LabelWaiting", "PanelWaiting" }, { "SpriteWaiting", "PanelWaiting" }, { "TransformSpriteWaiting", "PanelWaiting" },
         { "LabelMessage", "GoUpgrade" }, { "LabelHeader", "GoUpgrade" }, { "LabelButtonUpgrade", "GoUpgrade" }, { "SpriteUpgrade", "GoUpgrade" },
-        { "LabelUpsellMessage", "GoUpsell" }, { "LabelUpsellHeader", "GoUpsell" }, { "LabelUpsellButtonUpgrade", "GoUpsell" }, { "SpriteUpsell", "GoUpsell" }
+        { "LabelUpsellMessage", "GoUpsell" }, { "LabelUpsellHeader", "GoUpsell" }, { "LabelUpsellButtonUpgrade", "GoUpsell" }, { "SpriteUpsell", "GoUpsell" },
+        { "TextTimeShadow", "TextTime" }, { "TextMatchesLeftShadow", "TextMatchesLeft" }, { "LabelButtonContinue", "GoButtonContinue" }
     };
 
     //---------------------------------------------------------
-    // Builds the scene, then wakes it: the pool first, then SceneMain and what it holds.
+    // Builds the scene, then wakes it: the pool first, then SceneMain and what it holds. The
+    // window settles once after start, as the player's does (SceneMain.UpdateResize takes that
+    // first size change for the settling): Start sees it a pixel narrower than it is.
     //---------------------------------------------------------
     public static SceneMain Build()
     {
@@ -53,8 +56,13 @@ public static class Scene
         prefab.SetActive(false);
         Wire(prefab.AddComponent<BoardItem>());
         scene.TheBoardList.PrefabBoardItem = prefab.transform;
+        scene.TheBoardList.TransformListParent.parent = scene.TheBoardList.ScrollableArea.contentContainer.transform;
         FrameLoop.Loading--;
-        FrameLoop.WakeAll();
+
+        int width = Screen.width;
+        Screen.width = width - 1;
+        FrameLoop.Step();
+        Screen.width = width;
         return scene;
     }
 
@@ -66,7 +74,8 @@ public static class Scene
 
     //---------------------------------------------------------
     // A child object for every public field of a concrete component or game object type; the
-    // state fields of the game's item types are left empty, component arrays empty.
+    // state fields of the game's item types are left empty, component arrays empty, and each
+    // sound a blank clip named after its field.
     //---------------------------------------------------------
     static void Wire(Component owner)
     {
@@ -78,6 +87,11 @@ public static class Scene
             if (t.IsArray && typeof(Component).IsAssignableFrom(t.GetElementType()))
             {
                 f.SetValue(owner, Array.CreateInstance(t.GetElementType(), 0));
+                continue;
+            }
+            if (t == typeof(AudioClip))
+            {
+                f.SetValue(owner, new AudioClip { name = f.Name });
                 continue;
             }
             if (t.IsAbstract || t == typeof(BoardItem) || t == typeof(Tile) || (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)))

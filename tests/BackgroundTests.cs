@@ -42,7 +42,7 @@ public class BackgroundTests
     [InlineData(NorvitiaPlatform.PlatformType.Web, false)]
     public void AFailedDownloadLoadsNothing(NorvitiaPlatform.PlatformType platform, bool popup)
     {
-        SceneMain scene = TestScene.Start(platform);
+        SceneMain scene = TestScene.Start(platform, NorvitiaPlatform.RegistrationType.Full);
         string address = OptionsBehaviour.BackgroundBundleAddress;
         OptionsBehaviour.BackgroundBundleAddress = "file:///nowhere/";
         try

@@ -140,6 +140,9 @@ public class BoardListTests
         TestScene.Do(scene, "click TheMessageBoxBehaviour Button0");
         Assert.Equal("standard/006", scene.TheBoard.BoardFile);
         Assert.Null(scene.CurrentRightPanel);
+
+        TestScene.Do(scene, "click SceneMain ButtonBoards");
+        Assert.Equal(-BoardList.ITEM_HEIGHT * 2, scene.TheBoardList.ListCurrentBoardItems[5].trans.position.y - scene.TransformPanelRightBoards.position.y);
     }
 
     [Theory]

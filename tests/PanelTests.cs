@@ -172,7 +172,9 @@ public class PanelTests
 
         TestScene.Do(scene, "resize 800 600");
         FrameLoop.Run(0.1f);
-        Assert.Equal(scale, scene.TheBoard.transform.localScale.x);
+        Assert.NotEqual(scale, scene.TheBoard.transform.localScale.x);
+        Assert.Equal(610.0f, SceneMain.POSITION_RIGHT_PANEL_HIDE.y);
+        scale = scene.TheBoard.transform.localScale.x;
         TestScene.Do(scene, "resize 1200 1600");
         FrameLoop.Run(0.1f);
         Assert.NotEqual(scale, scene.TheBoard.transform.localScale.x);

@@ -35,6 +35,7 @@ public class StartupTests
         Assert.False(scene.TheTutorial.TutorialTouchMessage);
         Assert.StartsWith("^cFF0FNew in this version", scene.TheMessageBoxBehaviour.LabelHeader.text);
         Assert.False(scene.TextTime.gameObject.activeSelf || scene.TextMatchesLeft.gameObject.activeSelf);
+        Assert.False(scene.TextTimeShadow.gameObject.activeInHierarchy || scene.TextMatchesLeftShadow.gameObject.activeInHierarchy);
         Assert.Equal("wood", scene.SpriteBackground.SpriteName);
         Assert.Equal("flags", scene.TheTileset.ID);
         Assert.Equal(0.5f, tk2dUIAudioManager.Instance.audioSrc.volume);

@@ -22,7 +22,7 @@ public class UpgradeTests
         upgrade = scene.TheUpgradeBehaviour;
         Assert.False(upgrade.IsActive);
         TestScene.Do(scene, "click SceneMain ButtonUpsell");
-        Assert.True(upgrade.IsActive && !upgrade.GoButtonContinue.activeSelf);
+        Assert.True(upgrade.IsActive && !upgrade.LabelButtonContinue.gameObject.activeInHierarchy);
         Assert.Equal(40.0f, upgrade.AnchorControls.anchorOffset.x);
         Assert.Equal("Full version", upgrade.LabelHeader.text);
         Assert.StartsWith("Buy the full version for $9.95", upgrade.LabelMessage.text);
@@ -35,6 +35,7 @@ public class UpgradeTests
         TestScene.Do(scene, "click SceneMain ButtonUpsell");
         TestScene.Do(scene, "click TheUpgradeBehaviour ButtonUpgrade");
         Assert.Equal("The internet is unavailable. Please try again later.", scene.TheMessageBoxBehaviour.LabelHeader.text);
+        Assert.Throws<ArgumentException>(() => TestScene.Do(scene, "click TheUpgradeBehaviour PurchaseWasSuccessful false"));
         Assert.False(Globals.TheOptions.KulKar);
         TestScene.Do(scene, "click TheMessageBoxBehaviour Button0");
 
@@ -45,7 +46,7 @@ public class UpgradeTests
         Assert.Equal(13 + 210 - 1, scene.TheBoardList.ListAllBoardItems.Count);
         Assert.False(scene.TheGameMenuBehaviour.SpriteButtonUpgrade.gameObject.activeSelf);
         Assert.StartsWith("Thank you for your purchase!", scene.TheMessageBoxBehaviour.LabelHeader.text);
-        Assert.Contains(scene.TheSoundCore.gameObject.GetComponents<AudioSource>(), source => source.isPlaying);
+        Assert.Contains(scene.TheSoundCore.gameObject.GetComponents<AudioSource>(), source => source.isPlaying && source.clip.name == "SoundBuy");
         Assert.False(scene.TheUpgradeBehaviour.PanelWaiting.activeSelf);
 
         TestScene.Do(scene, "click TheMessageBoxBehaviour Button0");
@@ -60,7 +61,6 @@ public class UpgradeTests
         Assert.False(upgrade.GoButtonRestore.activeSelf);
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         upgrade.SilentRestore();
-        TestScene.Do(scene, "click SceneMain ButtonUpsell");
         TestScene.Do(scene, "click TheUpgradeBehaviour ButtonRestore");
 
         Assert.False(upgrade.PanelWaiting.activeSelf || upgrade.silentRestore || upgrade.attemptingPurchase);
@@ -114,7 +114,8 @@ public class UpgradeTests
         Assert.True(scene.TheUpgradeBehaviour.IsShowingNag() && scene.TheUpgradeBehaviour.isExiting);
         Assert.Equal("EXIT", scene.TheUpgradeBehaviour.LabelButtonContinue.text);
         TestScene.Do(scene, "key Escape");
-        Assert.True(scene.TheUpgradeBehaviour.IsActive);
+        Assert.Throws<ArgumentException>(() => TestScene.Do(scene, "click SceneMain ButtonBoards"));
+        Assert.Same(scene.TheUpgradeBehaviour, scene.CurrentRightPanel);
 
         scene = TestScene.Start(NorvitiaPlatform.PlatformType.PcBuild, NorvitiaPlatform.RegistrationType.Trial, true);
         Assert.Null(Globals.DemoTimer);
