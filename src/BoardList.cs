@@ -214,6 +214,8 @@ public class BoardList : NorvitiaPanel
 			{
 				ListAllBoardItems.Remove(UpsellItem);
 				pool.Despawn(UpsellItem.trans);
+				Destroy(UpsellItem.TextBoardNumber.GetComponent<TextBehavior>());
+				UpsellItem = null;
 			}
 		}
 	}
@@ -232,6 +234,8 @@ public class BoardList : NorvitiaPanel
 			{
 				ListAllBoardItems.Remove(UpsellItem);
 				pool.Despawn(UpsellItem.trans);
+				Destroy(UpsellItem.TextBoardNumber.GetComponent<TextBehavior>());
+				UpsellItem = null;
 			}
 			
 			addedPremium = true;
@@ -252,6 +256,8 @@ public class BoardList : NorvitiaPanel
 			{
 				ListAllBoardItems.Remove(UpsellItem);
 				pool.Despawn(UpsellItem.trans);
+				Destroy(UpsellItem.TextBoardNumber.GetComponent<TextBehavior>());
+				UpsellItem = null;
 			}
 			
 			addedPromoCode = true;

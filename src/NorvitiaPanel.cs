@@ -83,6 +83,7 @@ public abstract class NorvitiaPanel : MonoBehaviour
         if (SceneMain.Instance.CurrentRightPanel == this)
         {
             SceneMain.Instance.CurrentRightPanel = null;
+            SceneMain.Instance.TheGameMenuBehaviour.DeactivateActiveButton();
         }
         if (SceneMain.Instance.CurrentLeftPanel == this)
         {

@@ -48,6 +48,7 @@ public class Tutorial : MonoBehaviour
 
             GoTutorialMessage.SetActive(false);
             CleanupTweenMenuBounce();
+            SceneMain.Instance.GoButtonMenu.SetActive(true);
         }
     }
 
@@ -230,6 +231,7 @@ public class Tutorial : MonoBehaviour
     {
         GoTutorialMessage.SetActive(false);
         IsActive = false;
+        SceneMain.Instance.GoButtonMenu.SetActive(true);
     }
 
     public void TweenCompleteMenuFadeOut(AbstractGoTween at)

@@ -35,8 +35,9 @@ public class BoardListTests
 
         Globals.TheOptions.KulKar = true;
         scene.TheBoardList.ShowList(Board.LIST_TYPE.ALL);
-        Assert.Equal(112 + 210 - 1, scene.TheBoardList.ListAllBoardItems.Count);
-        Assert.DoesNotContain(scene.TheBoardList.UpsellItem, scene.TheBoardList.ListAllBoardItems);
+        Assert.Equal(112 + 210, scene.TheBoardList.ListAllBoardItems.Count);
+        Assert.Null(scene.TheBoardList.UpsellItem);
+        Assert.All(scene.TheBoardList.ListAllBoardItems.Where(b => b.TextBoardNumber.GetComponent<TextBehavior>() != null), b => Assert.Equal("upsell", b.BoardFile));
     }
 
     [Fact]

@@ -25,7 +25,7 @@ public class BoardTests
         TestScene.Do(scene, "tap 5 5");
         Board board = scene.TheBoard;
         Assert.Equal("standard/tutorial", board.BoardFile);
-        Assert.True(tutorial.IsActive && tutorial.TutorialMatchMessage);
+        Assert.True(tutorial.IsActive && tutorial.TutorialMatchMessage && !scene.GoButtonMenu.activeSelf);
         Assert.True(tutorial.GoTutorialHintMessage.activeSelf);
 
         Tile[] pair = board.FreePairs()[0];
@@ -53,6 +53,15 @@ public class BoardTests
         }
         Assert.False(tutorial.IsActive);
         Assert.False(tutorial.GoTutorialMessage.activeSelf);
+        Assert.True(scene.GoButtonMenu.activeSelf);
+
+        // Left for another board, the tutorial gives the menu button back too.
+        scene = TestScene.Start();
+        TestScene.Do(scene, "tap 5 5");
+        TestScene.Do(scene, "click SceneMain ButtonBoards");
+        TestScene.Do(scene, "click Item-001 ButtonSelect");
+        Assert.Equal("standard/002", scene.TheBoard.BoardFile);
+        Assert.True(scene.GoButtonMenu.activeSelf);
     }
 
     [Fact]
@@ -143,6 +152,9 @@ public class BoardTests
         FrameLoop.Run(1.0f);
         Assert.True(scene.TransformPanelNoMoreMatches.gameObject.activeSelf);
         Assert.True(scene.IsShowingUndoList);
+        TestScene.Do(scene, "click SceneMain ButtonShuffle");
+        FrameLoop.Run(0.6f);
+        Assert.True(scene.TransformPanelNoMoreMatches.gameObject.activeSelf);
 
         TestScene.Do(scene, "tap " + Scene.Path(board.UndoList[0].TransformUndoListItem.gameObject));
         FrameLoop.Run(0.6f);

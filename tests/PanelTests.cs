@@ -30,6 +30,8 @@ public class PanelTests
         FrameLoop.Run(0.6f);
         Assert.False(scene.TransformPanelRightBoards.gameObject.activeSelf);
         Assert.Equal(SceneMain.POSITION_RIGHT_PANEL_SHOW, scene.TransformPanelRightUpgrade.localPosition);
+        TestScene.Do(scene, "key Escape");
+        Assert.Equal(BoardList.COLOR_NOTACTIVE, scene.TheGameMenuBehaviour.SpriteButtonUpgrade.color);
 
         TestScene.Do(scene, "click TheGameMenuBehaviour ButtonClose");
         FrameLoop.Run(0.6f);
