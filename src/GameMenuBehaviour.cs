@@ -40,7 +40,6 @@ public class GameMenuBehaviour : NorvitiaPanel
     {
         if (!panel.IsActive)
         {
-            DeactivateActiveButton();
             panel.Activate();
             activeButton = button;
             activeButton.color = BoardList.COLOR_ACTIVE;
@@ -57,7 +56,6 @@ public class GameMenuBehaviour : NorvitiaPanel
     //---------------------------------------------------------
     public void ButtonClose()
     {
-        DeactivateActiveButton();
         if (SceneMain.Instance.CurrentRightPanel != null)
         {
             SceneMain.Instance.CurrentRightPanel.Hide(true);
