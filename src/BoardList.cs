@@ -578,6 +578,7 @@ public class BoardList : NorvitiaPanel
 		if (Globals.TheOptions.SortOnStars)
 		{
 			bool upsellFirst = false;
+			bool upsellListed = false;
 			
 			// remove the daily and promo boards
 			if (DailyItem != null)
@@ -585,11 +586,11 @@ public class BoardList : NorvitiaPanel
 			
 			if (UpsellItem != null)
 			{
-				// The upsell item goes back to the front after sorting only if it was among the
-				// first five entries. Otherwise it goes to the end, which keeps its place at the
-				// top or bottom of the list.
+				// The upsell item goes back after sorting only if the filter listed it: to the front
+				// if it was among the first five entries, otherwise to the end, which keeps its place
+				// at the top or bottom of the list.
 				upsellFirst = (ListCurrentBoardItems.IndexOf(UpsellItem) < 5);
-				this.ListCurrentBoardItems.Remove(UpsellItem);
+				upsellListed = this.ListCurrentBoardItems.Remove(UpsellItem);
 			}
 			
 			this.ListCurrentBoardItems.Sort(COMPARISON_SORT_ON_STARS);
@@ -606,7 +607,7 @@ public class BoardList : NorvitiaPanel
 					this.ListCurrentBoardItems.Insert(0, DailyItem);
 			}
 			
-			if (UpsellItem != null)
+			if (upsellListed)
 				this.ListCurrentBoardItems.Insert((upsellFirst) ? 0 : this.ListCurrentBoardItems.Count, UpsellItem);
 		}
 		

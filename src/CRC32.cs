@@ -54,13 +54,13 @@ public class CRC32
 
   public uint GetCrc32(string text)
   {
-    // Works on UTF-16 chars rather than encoded bytes, so the result matches the stream overload
-    // only for text whose chars are all below 256.
+    // Works on UTF-16 chars rather than encoded bytes, each char counted by its low byte, so the
+    // result matches the stream overload only for text whose chars are all below 256.
     uint crc32Result = 0xFFFFFFFF;
 
     for (int i = 0; i < text.Length; i++)
     {
-      crc32Result = ((crc32Result) >> 8) ^ crc32Table[(text[i]) ^ ((crc32Result) & 0x000000FF)];
+      crc32Result = ((crc32Result) >> 8) ^ crc32Table[((text[i]) ^ (crc32Result)) & 0x000000FF];
     }
     return ~crc32Result;
   }

@@ -29,12 +29,16 @@ public class BoardListTests
     public void ThePromoCodeAndPremiumAddBoards()
     {
         SceneMain scene = TestScene.Start(NorvitiaPlatform.PlatformType.Linux, NorvitiaPlatform.RegistrationType.Demo);
+        Globals.TheOptions.SortOnStars = true;
+        scene.TheBoardList.ShowList(Board.LIST_TYPE.FINISHED);
+        Assert.Empty(scene.TheBoardList.ListCurrentBoardItems);
         Globals.TheOptions.PromoCode = "code";
         scene.TheBoardList.AddPromoCodeBoards();
         Assert.Equal(112, scene.TheBoardList.ListAllBoardItems.Count);
 
         Globals.TheOptions.KulKar = true;
         scene.TheBoardList.ShowList(Board.LIST_TYPE.ALL);
+        Assert.All(scene.TheBoardList.ListCurrentBoardItems, b => Assert.Contains(b, scene.TheBoardList.ListAllBoardItems));
         Assert.Equal(112 + 210, scene.TheBoardList.ListAllBoardItems.Count);
         Assert.Null(scene.TheBoardList.UpsellItem);
         Assert.All(scene.TheBoardList.ListAllBoardItems.Where(b => b.TextBoardNumber.GetComponent<TextBehavior>() != null), b => Assert.Equal("upsell", b.BoardFile));

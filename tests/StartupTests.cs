@@ -73,5 +73,6 @@ public class StartupTests
         Assert.Equal(0xCBF43926u, crc.GetCrc32(new MemoryStream(Encoding.ASCII.GetBytes("123456789"))));
         Assert.Equal(0xCBF43926u, crc.GetCrc32("123456789"));
         Assert.Equal(0u, crc.GetCrc32(string.Empty));
+        Assert.NotEqual(crc.GetCrc32("Lodz"), crc.GetCrc32("\u0141\u00f3d\u017a"));
     }
 }
