@@ -109,15 +109,15 @@ public class UpgradeBehaviour : NorvitiaPanel
         LabelButtonContinue.Commit();
         GoButtonContinue.SetActive(Globals.IsTrialMode() && isNag);
 
-        int daysLeft = 0;
+        int minutesLeft = 0;
         if (Globals.IsTrialMode() && Globals.DemoTimer != null)
         {
             int seconds = (int)(Globals.DemoTimer.GetCurrentPhaseLength() - Globals.DemoTimer.GetElapsedTime());
-            daysLeft = seconds / 60;
+            minutesLeft = seconds / 60;
 
             if (seconds >= 1 && seconds <= 59)
             {
-                daysLeft = 1;
+                minutesLeft = 1;
             }
         }
 
@@ -136,7 +136,7 @@ public class UpgradeBehaviour : NorvitiaPanel
         LabelHeader.maxChars = LabelHeader.text.Length;
         LabelHeader.Commit();
 
-        string bb = (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.Blackberry ||
+        string messageId = (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.Blackberry ||
             NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.WindowsPhone ||
             NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.WindowsStore ||
             NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.MacAppStore) ?
@@ -144,15 +144,15 @@ public class UpgradeBehaviour : NorvitiaPanel
 
         if (Globals.IsTrialMode())
         {
-            bb = "upgrade message trial";
+            messageId = "upgrade message trial";
         }
 
         if (Globals.IsLinux())
         {
-            bb = "upgrade message no ads no backgrounds";
+            messageId = "upgrade message no ads no backgrounds";
         }
 
-        LabelMessage.text = Globals.TextManager.GetText(bb, string.Empty).Replace("#", (Globals.IsTrialMode() || Globals.IsLinux()) ? "$9.95" : "$2.99").Replace("%", daysLeft.ToString());
+        LabelMessage.text = Globals.TextManager.GetText(messageId, string.Empty).Replace("#", (Globals.IsTrialMode() || Globals.IsLinux()) ? "$9.95" : "$2.99").Replace("%", minutesLeft.ToString());
         LabelMessage.maxChars = LabelMessage.text.Length;
         LabelMessage.Commit();
         
@@ -162,12 +162,12 @@ public class UpgradeBehaviour : NorvitiaPanel
 
         if (Globals.IsNookDemo())
         {
-            TextBehavior aa = LabelUpsellHeader.GetComponent<TextBehavior>();
-            if (aa != null) aa.enabled = false;
-            aa = LabelUpsellMessage.GetComponent<TextBehavior>();
-            if (aa != null) aa.enabled = false;
-            aa = LabelUpsellButtonUpgrade.GetComponent<TextBehavior>();
-            if (aa != null) aa.enabled = false;
+            TextBehavior textBehavior = LabelUpsellHeader.GetComponent<TextBehavior>();
+            if (textBehavior != null) textBehavior.enabled = false;
+            textBehavior = LabelUpsellMessage.GetComponent<TextBehavior>();
+            if (textBehavior != null) textBehavior.enabled = false;
+            textBehavior = LabelUpsellButtonUpgrade.GetComponent<TextBehavior>();
+            if (textBehavior != null) textBehavior.enabled = false;
 
             LabelUpsellHeader.text = Globals.TextManager.GetText("premium edition", string.Empty);
             LabelUpsellHeader.maxChars = LabelUpsellHeader.text.Length;
