@@ -300,7 +300,7 @@ public class UpgradeBehaviour : NorvitiaPanel
     //------------------------------------------------------------
     public void SetFont()
     {
-        tk2dFontData theFontData = (Globals.GameLanguage !=0 && NorvitiaPlatform.registrationType == NorvitiaPlatform.RegistrationType.Trial) ? SceneMain.Instance.FontNormal26 : SceneMain.Instance.FontNormal;
+        tk2dFontData theFontData = (Globals.GameLanguage != eLanguage.eENGLISH && NorvitiaPlatform.registrationType == NorvitiaPlatform.RegistrationType.Trial) ? SceneMain.Instance.FontNormal26 : SceneMain.Instance.FontNormal;
 
         foreach (tk2dTextMesh label in LabelButtons)
         {
@@ -360,7 +360,7 @@ public class UpgradeBehaviour : NorvitiaPanel
             if (Globals.IsTrialMode() || Globals.IsLinux())
             {
                 SceneMain.Instance.TheMessageBoxBehaviour.Show(MessageBoxBehaviour.MSGBOX_TYPE.OK,
-                header: Globals.TextManager.GetText("thanks for your purchase trial", string.Empty).Replace("#", string.Format("{0}-{1}", SceneMain.Instance.TheBoardList.ListAllBoardItems.Count - 230, SceneMain.Instance.TheBoardList.ListAllBoardItems.Count - 1)),
+                header: Globals.TextManager.GetText("thanks for your purchase trial", string.Empty).Replace("#", string.Format("{0}-{1}", SceneMain.Instance.TheBoardList.ListAllBoardItems.Count - BoardList.NUM_PREMIUM, SceneMain.Instance.TheBoardList.ListAllBoardItems.Count - 1)),
                 button0: Globals.TextManager.GetText("ok", string.Empty),
                 button1: string.Empty,
                 button2: string.Empty,
@@ -369,7 +369,7 @@ public class UpgradeBehaviour : NorvitiaPanel
             else
             {
                 SceneMain.Instance.TheMessageBoxBehaviour.Show(MessageBoxBehaviour.MSGBOX_TYPE.OK,
-                header: Globals.TextManager.GetText("thanks for your purchase", string.Empty).Replace("#", string.Format("{0}-{1}", SceneMain.Instance.TheBoardList.ListAllBoardItems.Count - 230, SceneMain.Instance.TheBoardList.ListAllBoardItems.Count - 1)),
+                header: Globals.TextManager.GetText("thanks for your purchase", string.Empty).Replace("#", string.Format("{0}-{1}", SceneMain.Instance.TheBoardList.ListAllBoardItems.Count - BoardList.NUM_PREMIUM, SceneMain.Instance.TheBoardList.ListAllBoardItems.Count - 1)),
                 button0: Globals.TextManager.GetText("ok", string.Empty),
                 button1: string.Empty,
                 button2: string.Empty,
