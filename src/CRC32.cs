@@ -38,16 +38,15 @@ public class CRC32
     // therefore gives 0.
     uint crc32Result = 0xFFFFFFFF;
     byte[] buffer = new byte[BUFFER_SIZE];
-    int count = BUFFER_SIZE;
-    var bytesRead = stream.Read(buffer, 0, count);
+    var bytesRead = stream.Read(buffer, 0, BUFFER_SIZE);
 
     while (bytesRead > 0)
     {
       for (int i = 0; i < bytesRead; i++)
       {
-        crc32Result = ((crc32Result) >> 8) ^ crc32Table[(buffer[i]) ^ ((crc32Result) & 0x000000FF)];
+        crc32Result = (crc32Result >> 8) ^ crc32Table[buffer[i] ^ (crc32Result & 0x000000FF)];
       }
-      bytesRead = stream.Read(buffer, 0, count);
+      bytesRead = stream.Read(buffer, 0, BUFFER_SIZE);
     }
     return ~crc32Result;
   }
@@ -60,7 +59,7 @@ public class CRC32
 
     for (int i = 0; i < text.Length; i++)
     {
-      crc32Result = ((crc32Result) >> 8) ^ crc32Table[((text[i]) ^ (crc32Result)) & 0x000000FF];
+      crc32Result = (crc32Result >> 8) ^ crc32Table[(text[i] ^ crc32Result) & 0x000000FF];
     }
     return ~crc32Result;
   }
